@@ -108,6 +108,11 @@ namespace KGnSclavBD
             g_valueB = valueB;
 
             KactusDiscovery.ServiceWrapper<IKGnSclavWCF> _CommService = new ServiceWrapper<IKGnSclavWCF>(valueA, valueB);
+            // The channel being replaced, often a faulted one, is released.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = _CommService.Channel;
           
         }
@@ -128,8 +133,8 @@ namespace KGnSclavBD
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             // FaultException derives from CommunicationException, so it must be caught first.
-            // Otherwise a server-side fault would trigger a reconnect and a second ApplyUpdates
-            // instead of being reported.
+            // Otherwise a server-side fault would trigger a reconnect and be reported with the
+            // inactivity text instead of its own.
             try
             {
                 object response = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -143,17 +148,15 @@ namespace KGnSclavBD
             }
             catch (CommunicationException ex)
             {
-                // Reconnects and retries once. An exception from the retry is raised inside the
-                // catch block, so the sibling catches do not wrap it in a COMException.
+                // Reconnects and logs in again, but does not send the delta a second time: the
+                // server may already have applied it. The caller gets the inactivity text.
                 InicializaServer();
-                object response = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return response == null ? DBNull.Value : response;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object response = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return response == null ? DBNull.Value : response;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -609,8 +612,6 @@ namespace KGnSclavBD
         {
             try
             {
-                // The cast is repeated in each retry branch because locals from the try block are
-                // not in scope inside the catch.
                 object[] miParam = (object[])pDataIN;
                 object[] misPar;
                 int pintError = com.EjecutarSQL(miParam, out misPar, out pStError);
@@ -623,24 +624,16 @@ namespace KGnSclavBD
             }
             catch (CommunicationException ex)
             {
-                // Reconnects and re-executes once. A second failure propagates unwrapped.
+                // Reconnects and logs in again, but does not execute the statement a second time:
+                // the server may already have run it. The caller gets the inactivity text.
                 InicializaServer();
-                object[] miParam = (object[])pDataIN;
-                object[] misPar;
-                int pintError = com.EjecutarSQL(miParam, out misPar, out pStError);
-                pDataOUT = misPar;
-                return pintError;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException ex)
             {
-                // A timeout is also retried once after relogin, unlike most other non-IAppServer
-                // methods.
+                // A timeout does the same, unlike most other non-IAppServer methods.
                 InicializaServer();
-                object[] miParam = (object[])pDataIN;
-                object[] misPar;
-                int pintError = com.EjecutarSQL(miParam, out misPar, out pStError);
-                pDataOUT = misPar;
-                return pintError;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -652,8 +645,7 @@ namespace KGnSclavBD
         #region D I S P O S E
 
         /// <summary>
-        /// Only one channel is released. Channels replaced earlier by Set_Appserver are not tracked
-        /// here.
+        /// Releases the current channel. Channels replaced earlier were aborted by Set_Appserver.
         /// </summary>
         public void Dispose()
         {

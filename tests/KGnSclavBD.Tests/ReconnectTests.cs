@@ -39,11 +39,25 @@ namespace KGnSclavBD.Tests
             object parameters = "x", owner = null;
             Assert.Equal("AS_GetRecords('C', '-1', '0', 'q', {'x'}, null) for eva",
                 ((IAppServer)sclav).AS_GetRecords("C", -1, out recsOut, 0, "q", ref parameters, ref owner));
+        }
+
+        [Fact]
+        public void WritingCalls_ReconnectAndReplayLogin_ButAreNotSentAgain()
+        {
+            Assert.Equal(0, Login("eva"));
             server.Restart();
             object data;
             string error;
+            COMException e = Assert.Throws<COMException>(() => sclav.EjecutarSQL(new object[] { "s" }, out data, out error));
+            Assert.Equal("System.TimeoutException  " + Inactivity, e.Message);
             Assert.Equal(1, sclav.EjecutarSQL(new object[] { "s" }, out data, out error));
             Assert.Equal(new object[] { "EjecutarSQL({'s'}) for eva" }, data);
+            server.Restart();
+            int errorCount;
+            object owner = null;
+            e = Assert.Throws<COMException>(() => ((IAppServer)sclav).AS_ApplyUpdates("C", "d", 0, out errorCount, ref owner));
+            Assert.Equal("System.TimeoutException" + Inactivity, e.Message);
+            Assert.Equal(DBNull.Value, ((IAppServer)sclav).AS_ApplyUpdates("C", "d", 0, out errorCount, ref owner));
         }
 
         [Fact]
