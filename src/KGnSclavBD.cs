@@ -479,8 +479,7 @@ namespace KGnSclavBD
         {
             try
             {
-                DateTime FechaServidor = com.BuscarFechaServidor();
-                return FechaServidor;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -560,8 +559,7 @@ namespace KGnSclavBD
                 // The integer result is passed straight through to the caller. Its meaning is
                 // defined by the server.
                 object[] miParam = (object[])pDataIN;
-                int pIntError = com.GenerarRMT(miParam);
-                return pIntError;
+                return com.GenerarRMT(miParam);
             }
             catch (FaultException ex)
             {
