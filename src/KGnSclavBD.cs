@@ -183,7 +183,7 @@ namespace KGnSclavBD
             // An existing object[] is passed through as-is, for example two parameters become Temp
             // of length 2. Any other single value is wrapped in a one-element array, because the
             // contract takes object[].
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 Temp = (object[])Params;
             }
